@@ -1,0 +1,6 @@
+/// <summary>
+/// A group of reverse block cells.
+/// </summary>
+public class InvertedBlock : SimpleBlock
+{
+}
