@@ -37,9 +37,9 @@ public static class Program
 		while( reader.IsAlive || !lines.IsEmpty )
 		{
 			string line;
-			KeyCode key = KeyCode.None;
-			if( lines.TryDequeue( out line ) ) Enum.TryParse( line.Trim(), true, out key );
-			Player.Frame( FRAME_TIME, key );
+			KeyCode key;
+			lines.TryDequeue( out line );
+			Player.Frame( FRAME_TIME, Enum.TryParse( line, true, out key ) ? new[] { key } : new KeyCode[0] );
 			Thread.Sleep( (int) (FRAME_TIME * 1000f) );
 		}
 	}
