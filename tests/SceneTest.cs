@@ -27,10 +27,16 @@ public abstract class SceneTest : IDisposable
 		for( int i = 0; i < count; i++ ) Player.Frame( 1f / 60f, keys );
 	}
 
+	// How often the text holds the part.
+	protected static int Count( string text, string part )
+	{
+		return text.Split( part ).Length - 1;
+	}
+
 	// How often the log holds the text.
 	protected int Logged( string text )
 	{
-		return m_log.ToString().Split( text ).Length - 1;
+		return Count( m_log.ToString(), text );
 	}
 
 	public virtual void Dispose()

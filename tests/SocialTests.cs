@@ -12,11 +12,6 @@ public class SocialTests : SceneTest
 		return Encryptor.Decrypt( File.ReadAllText( SavedFile ) );
 	}
 
-	private static int Count( string text, string part )
-	{
-		return text.Split( part ).Length - 1;
-	}
-
 	[Fact]
 	public void AchievementsWaitForSignInThenAreSentOnce()
 	{

@@ -226,22 +226,30 @@ namespace UnityEngine
 		// Calls the named method, public or not, as the engine does; an exception is logged.
 		internal void Call( string method, object value = null )
 		{
-			for( Type t = GetType(); t != typeof( Component ); t = t.BaseType )
+			MethodInfo m = Find( GetType(), method );
+			if( m == null ) return;
+			try
 			{
-				foreach( MethodInfo m in t.GetMethods( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly ) )
-				{
-					if( m.Name != method || m.GetParameters().Length > 1 ) continue;
-					try
-					{
-						m.Invoke( this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { value }, null );
-					}
-					catch( Exception e )
-					{
-						Debug.Log( e );
-					}
-					return;
-				}
+				m.Invoke( this, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { value }, null );
 			}
+			catch( Exception e )
+			{
+				Debug.Log( e );
+			}
+		}
+
+		// The player loop asks for Update on every component each frame: the look-up is kept.
+		private static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
+
+		private static MethodInfo Find( Type type, string method )
+		{
+			MethodInfo found;
+			if( s_methods.TryGetValue( (type, method), out found ) ) return found;
+			for( Type t = type; t != typeof( Component ) && found == null; t = t.BaseType )
+			{
+				found = Array.Find( t.GetMethods( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly ), m => m.Name == method && m.GetParameters().Length <= 1 );
+			}
+			return s_methods[(type, method)] = found;
 		}
 
 		// A copy with every field of the component's own classes.
