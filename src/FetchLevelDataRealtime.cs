@@ -40,8 +40,8 @@ public class FetchLevelDataRealtime : MonoBehaviour
     }
 
 	/// <summary>
-	/// Parsing assumes well-formed input: a missing character or costume node, or a malformed
-	/// number, throws before the success event is raised.
+	/// Parsing assumes well-formed input: a missing character node, or a malformed number, throws
+	/// before the success event is raised.
 	/// </summary>
 	private void LevelFetched(bool success, string levelData)
 	{
@@ -88,9 +88,8 @@ public class FetchLevelDataRealtime : MonoBehaviour
 		XmlNode enemyBlocks = document.SelectSingleNode("/level/enemies");
 		XmlNode characterBlock = document.SelectSingleNode("/level/character");
 		
-        // This reads costumeBlock without a null check, so a level with no costume element throws
-        // here, even though the costume section below checks for null.
-        string costumeQuote = "COSTUME_" + costumeBlock.Attributes["name"].InnerText.ToUpper() + "_QUOTE";
+        // The costume element is optional; a level without one has no quote key.
+        string costumeQuote = (costumeBlock != null) ? "COSTUME_" + costumeBlock.Attributes["name"].InnerText.ToUpper() + "_QUOTE" : null;
 		XmlNode quoteSource = document.SelectSingleNode("/level/quotesource");
 
 		if(characterNode != null)
@@ -365,8 +364,8 @@ public class FetchLevelDataRealtime : MonoBehaviour
 		DataLoader.Instance.SetInt("Level_" + m_levelID, halfDash);
 
         // The key is built from the upper-cased costume name, for example a costume named "hat"
-        // gives COSTUME_HAT_QUOTE.
-        LevelManager.Instance.m_quote = LocalizationManager.Instance.GetLocalizedText(costumeQuote);
+        // gives COSTUME_HAT_QUOTE; a level without a costume has an empty quote.
+        LevelManager.Instance.m_quote = (costumeQuote != null) ? LocalizationManager.Instance.GetLocalizedText(costumeQuote) : "";
         LevelManager.Instance.m_quoteSource = (quoteSource != null) ? quoteSource.InnerText : "No quote source";
 
 		if(onLevelDataLoadingComplete != null)

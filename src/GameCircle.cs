@@ -36,6 +36,10 @@ public class GameCircle : SocialPlatform
 	
 	bool m_isAuthenticated = false;
 	
+	int m_achievementReportsInFlight = 0;
+	
+	int m_scoreReportsInFlight = 0;
+	
 	//======================
 	// PUBLIC
 	//======================
@@ -81,10 +85,13 @@ public class GameCircle : SocialPlatform
 		// ReportAchievementProgress, and the result handler pops it.
 		base.ReportProgress( id, progress );
 		
-		// Handlers are added per report and removed by whichever result fires first, so
-		// overlapping reports stack subscriptions and each result reaches every stacked handler.
-		AGSAchievementsClient.UpdateAchievementFailedEvent += AchievementReportFailed;
-		AGSAchievementsClient.UpdateAchievementSucceededEvent += AchievementReportSucceeded;
+		// Handlers are added for the first report in flight and removed by the result of the last,
+		// so overlapping reports share one subscription and each result is handled once.
+		if( m_achievementReportsInFlight++ == 0 )
+		{
+			AGSAchievementsClient.UpdateAchievementFailedEvent += AchievementReportFailed;
+			AGSAchievementsClient.UpdateAchievementSucceededEvent += AchievementReportSucceeded;
+		}
 		AGSAchievementsClient.UpdateAchievementProgress( id, progress );
 	}
 	
@@ -97,9 +104,12 @@ public class GameCircle : SocialPlatform
 		
 		base.ReportScore( score, leaderboardId );
 		
-		// Same per-call subscribe and self-removing pattern as achievement reports.
-		AGSLeaderboardsClient.SubmitScoreFailedEvent += LeaderboardReportFailed;
-		AGSLeaderboardsClient.SubmitScoreSucceededEvent += LeaderboardReportSucceeded;
+		// Same shared subscription as achievement reports.
+		if( m_scoreReportsInFlight++ == 0 )
+		{
+			AGSLeaderboardsClient.SubmitScoreFailedEvent += LeaderboardReportFailed;
+			AGSLeaderboardsClient.SubmitScoreSucceededEvent += LeaderboardReportSucceeded;
+		}
 		AGSLeaderboardsClient.SubmitScore( leaderboardId, score );
 	}
 	
@@ -157,10 +167,12 @@ public class GameCircle : SocialPlatform
 	
 	private void AchievementReportSucceeded( string id )
 	{
-		// Unsubscribes both events whatever the outcome, so exactly one completion is handled per
-		// subscription.
-		AGSAchievementsClient.UpdateAchievementFailedEvent -= AchievementReportFailed;
-		AGSAchievementsClient.UpdateAchievementSucceededEvent -= AchievementReportSucceeded;
+		// Unsubscribes both events whatever the outcome, once no other report is in flight.
+		if( --m_achievementReportsInFlight == 0 )
+		{
+			AGSAchievementsClient.UpdateAchievementFailedEvent -= AchievementReportFailed;
+			AGSAchievementsClient.UpdateAchievementSucceededEvent -= AchievementReportSucceeded;
+		}
 		
 		Debug.Log( "GameCircle::AchievementReportSucceeded()" );
 		
@@ -169,8 +181,11 @@ public class GameCircle : SocialPlatform
 	
 	private void AchievementReportFailed( string id, string error )
 	{
-		AGSAchievementsClient.UpdateAchievementFailedEvent -= AchievementReportFailed;
-		AGSAchievementsClient.UpdateAchievementSucceededEvent -= AchievementReportSucceeded;
+		if( --m_achievementReportsInFlight == 0 )
+		{
+			AGSAchievementsClient.UpdateAchievementFailedEvent -= AchievementReportFailed;
+			AGSAchievementsClient.UpdateAchievementSucceededEvent -= AchievementReportSucceeded;
+		}
 		
 		Debug.Log( "GameCircle::AchievementReportFailed()" );
 		
@@ -179,16 +194,22 @@ public class GameCircle : SocialPlatform
 	
 	private void LeaderboardReportSucceeded( string id )
 	{
-		AGSLeaderboardsClient.SubmitScoreFailedEvent -= LeaderboardReportFailed;
-		AGSLeaderboardsClient.SubmitScoreSucceededEvent -= LeaderboardReportSucceeded;
+		if( --m_scoreReportsInFlight == 0 )
+		{
+			AGSLeaderboardsClient.SubmitScoreFailedEvent -= LeaderboardReportFailed;
+			AGSLeaderboardsClient.SubmitScoreSucceededEvent -= LeaderboardReportSucceeded;
+		}
 		
 		OnLeaderboardScoreReported( true );
 	}
 	
 	private void LeaderboardReportFailed( string id, string error )
 	{
-		AGSLeaderboardsClient.SubmitScoreFailedEvent -= LeaderboardReportFailed;
-		AGSLeaderboardsClient.SubmitScoreSucceededEvent -= LeaderboardReportSucceeded;
+		if( --m_scoreReportsInFlight == 0 )
+		{
+			AGSLeaderboardsClient.SubmitScoreFailedEvent -= LeaderboardReportFailed;
+			AGSLeaderboardsClient.SubmitScoreSucceededEvent -= LeaderboardReportSucceeded;
+		}
 		
 		OnLeaderboardScoreReported( false );
 	}

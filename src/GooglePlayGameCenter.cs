@@ -45,8 +45,7 @@ public class GooglePlayGameCenter : SocialPlatform
 		
 		base.Authenticate();
 		
-		// Activate runs once per session; a second call while still signed out returns here, so
-		// authentication is attempted only once.
+		// Activate runs once per session; a later call while still signed out tries sign-in again.
 		if( !m_activated )
 		{
 			Debug.Log( "GooglePlayGameCenter::Activate()" );
@@ -54,10 +53,6 @@ public class GooglePlayGameCenter : SocialPlatform
 		    PlayGamesPlatform.Activate();
 			
 			m_activated = true;
-		}
-		else
-		{
-			return;
 		}
 		
 		// OnAuthenticationCompleted resends pending achievements on success and raises

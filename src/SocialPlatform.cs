@@ -156,7 +156,7 @@ public class SocialPlatform : MonoBehaviour
 		ad.synced = false;
 		
 		// The same holder can be queued several times; each report result pops one entry from the
-		// end.
+		// front.
 		m_achievementPendingList.Add( ad );
 		
 		// Platforms drop the call while signed out, leaving the entry queued and unsynced so the
@@ -183,9 +183,10 @@ public class SocialPlatform : MonoBehaviour
 	{
 		Debug.Log( "SocialPlatform::ReportOutOfSyncAchievements()" );
 		
-		// Iterates a copy because ReportAchievementProgress adds to the pending list while the
-		// loop runs.
+		// Iterates a copy, and empties the list, because ReportAchievementProgress queues each entry
+		// again while the loop runs.
 		List<AchievementDataHolder> addcopy = new List<AchievementDataHolder>( m_achievementPendingList );
+		m_achievementPendingList.Clear();
 		
 		foreach( AchievementDataHolder ad in addcopy )
 		{
@@ -305,18 +306,19 @@ public class SocialPlatform : MonoBehaviour
 	
 	protected void OnAchievementReportCompleted( bool success )
 	{
-		// Assumes results arrive in reverse order of reports, since the latest pending entry is
-		// taken; an empty list throws here.
-		AchievementDataHolder ad = m_achievementPendingList[ m_achievementPendingList.Count - 1 ];
+		// Results arrive in the order of the reports, so the oldest pending entry is taken; an
+		// empty list throws here.
+		AchievementDataHolder ad = m_achievementPendingList[ 0 ];
 		
 		if( ad == null )
 		{
 			return;
 		}
 		
-		// Marked synced even when success is false, so a failed report is not retried.
-		m_achievementData.Find( achi => achi.id.Equals( ad.id ) ).synced = true;
-		m_achievementPendingList.RemoveAt(m_achievementPendingList.Count - 1);
+		// Marked synced only when the report succeeded; a failed one is saved unsynced, so it is
+		// queued again at the next start.
+		ad.synced = success;
+		m_achievementPendingList.RemoveAt(0);
 		
 		Debug.Log( "SocialPlatform::OnAchievementReportCompleted(" + ad.id + ", " + ad.progress + ", " + success + ")" );
 		
@@ -500,6 +502,8 @@ public class SocialPlatform : MonoBehaviour
 		catch
 		{
 			Debug.Log( "Achievement data saving failed!" );
+			
+			return;
 		}
 		
 		// Update backup file:
@@ -520,6 +524,8 @@ public class SocialPlatform : MonoBehaviour
 	protected void LoadSavedData( bool backup = false )
 	{
 		m_achievementData.Clear();
+		
+		m_achievementPendingList.Clear();
 		
 		string fname = (backup)? "AchievementData_backup.xml" : "AchievementData.xml";
 		

@@ -1,6 +1,6 @@
 // Stand-in for the Amazon GameCircle plug-in, a sign-in service that is not on these machines. Init
-// answers ready; reports are written to the log and answered through the succeeded event, or the
-// failed one for progress outside 0 to 100 or a negative score.
+// answers ready; reports are written to the log and answered on the next frame through the succeeded
+// event, or the failed one for progress outside 0 to 100 or a negative score.
 using System;
 using UnityEngine;
 
@@ -29,11 +29,14 @@ public static class AGSAchievementsClient
 	public static void UpdateAchievementProgress( string achievementId, float progress )
 	{
 		Debug.Log( "AGSAchievementsClient.UpdateAchievementProgress(" + achievementId + ", " + progress + ")" );
-		if( progress < 0f || progress > 100f )
+		Player.Later( () =>
 		{
-			if( UpdateAchievementFailedEvent != null ) UpdateAchievementFailedEvent( achievementId, "progress out of range" );
-		}
-		else if( UpdateAchievementSucceededEvent != null ) UpdateAchievementSucceededEvent( achievementId );
+			if( progress < 0f || progress > 100f )
+			{
+				if( UpdateAchievementFailedEvent != null ) UpdateAchievementFailedEvent( achievementId, "progress out of range" );
+			}
+			else if( UpdateAchievementSucceededEvent != null ) UpdateAchievementSucceededEvent( achievementId );
+		} );
 	}
 }
 
@@ -45,10 +48,13 @@ public static class AGSLeaderboardsClient
 	public static void SubmitScore( string leaderboardId, long score )
 	{
 		Debug.Log( "AGSLeaderboardsClient.SubmitScore(" + leaderboardId + ", " + score + ")" );
-		if( score < 0 )
+		Player.Later( () =>
 		{
-			if( SubmitScoreFailedEvent != null ) SubmitScoreFailedEvent( leaderboardId, "negative score" );
-		}
-		else if( SubmitScoreSucceededEvent != null ) SubmitScoreSucceededEvent( leaderboardId );
+			if( score < 0 )
+			{
+				if( SubmitScoreFailedEvent != null ) SubmitScoreFailedEvent( leaderboardId, "negative score" );
+			}
+			else if( SubmitScoreSucceededEvent != null ) SubmitScoreSucceededEvent( leaderboardId );
+		} );
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games plug-in, a sign-in service that is not on these machines.
-// Activate makes a new platform the engine's active one; signing in always succeeds; reports and
-// views are written to the log and answered through their callbacks.
+// Activate makes a new platform the engine's active one; signing in succeeds unless a test's own call
+// cancels it; reports and views are written to the log and answered through their callbacks.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -10,6 +10,14 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform : ISocialPlatform, ILocalUser
 	{
 		public static bool DebugLogEnabled { get; set; }
+
+		private static bool s_cancelNextSignIn;
+
+		// For tests only: the user cancels the next sign-in.
+		public static void CancelNextSignIn()
+		{
+			s_cancelNextSignIn = true;
+		}
 
 		public static void Activate()
 		{
@@ -22,9 +30,10 @@ namespace GooglePlayGames
 
 		public void Authenticate( Action<bool> callback )
 		{
-			authenticated = true;
+			authenticated = !s_cancelNextSignIn;
+			s_cancelNextSignIn = false;
 			Log( "Authenticate()" );
-			callback( true );
+			callback( authenticated );
 		}
 
 		public void ReportProgress( string achievementID, double progress, Action<bool> callback )

@@ -37,7 +37,7 @@ public static class Unibiller
 
 	public static void Initialise()
 	{
-		Later( () => onBillerReady?.Invoke( UnibillState.SUCCESS ) );
+		Player.Later( () => onBillerReady?.Invoke( UnibillState.SUCCESS ) );
 	}
 
 	public static void initiatePurchase( string purchasableId )
@@ -45,7 +45,7 @@ public static class Unibiller
 		PurchasableItem item = new PurchasableItem { Id = purchasableId };
 		bool paid = s_acceptNextPayment;
 		s_acceptNextPayment = false;
-		Later( () =>
+		Player.Later( () =>
 		{
 			if( paid ) onPurchaseCompleteEvent?.Invoke( new PurchaseEvent { PurchasedItem = item } );
 			else onPurchaseFailed?.Invoke( item );
@@ -54,27 +54,11 @@ public static class Unibiller
 
 	public static void restoreTransactions()
 	{
-		Later( () => onTransactionsRestored?.Invoke( true ) );
+		Player.Later( () => onTransactionsRestored?.Invoke( true ) );
 	}
 
 	public static void clearTransactions()
 	{
 		Debug.Log( "Unibiller.clearTransactions()" );
-	}
-
-	private static void Later( Action answer )
-	{
-		new GameObject( "Unibiller" ).AddComponent<UnibillerAnswer>().m_answer = answer;
-	}
-
-	private class UnibillerAnswer : MonoBehaviour
-	{
-		internal Action m_answer;
-
-		private void Update()
-		{
-			Destroy( gameObject );
-			m_answer();
-		}
 	}
 }

@@ -10,7 +10,7 @@ using Xunit;
 
 /// <summary>
 /// The level server stand-in, started on a free loopback port and reached through the proxy
-/// setting, serving the sample level as 1 and the sample without its enemy speed as 2.
+/// setting, serving the sample level as 1 and the sample without its enemy speed and costume as 2.
 /// </summary>
 public sealed class LevelServerFixture : IDisposable
 {
@@ -21,7 +21,7 @@ public sealed class LevelServerFixture : IDisposable
 		string folder = Directory.CreateTempSubdirectory().FullName;
 		string sample = File.ReadAllText( Path.Combine( AppContext.BaseDirectory, "levels", "1.xml" ) );
 		File.WriteAllText( Path.Combine( folder, "1.xml" ), sample );
-		File.WriteAllText( Path.Combine( folder, "2.xml" ), sample.Replace( " speed=\"1.5\"", "" ) );
+		File.WriteAllText( Path.Combine( folder, "2.xml" ), sample.Replace( " speed=\"1.5\"", "" ).Replace( "<costume name=\"hat\" pos=\"0.1,0.3\">8,7</costume>", "" ) );
 
 		TcpListener probe = new TcpListener( IPAddress.Loopback, 0 );
 		probe.Start();
@@ -128,15 +128,17 @@ public class LevelLoadingTests : SceneTest, IClassFixture<LevelServerFixture>
 	}
 
 	[Fact]
-	public void SecondLoadReplacesTheWorldAndSpeedDefaultsToOne()
+	public void SecondLoadReplacesTheWorldAndSpeedAndCostumeAreOptional()
 	{
 		Assert.True( Load( 1 ) );
 		GameObject oldWorld = GameObject.Find( "World" );
 
 		Assert.True( Load( 2, false ) );
 		Assert.True( oldWorld == null );
-		Transform enemy = GameObject.Find( "World" ).transform.GetChild( 5 ).GetChild( 0 );
-		Assert.Equal( 1f, enemy.GetChild( 0 ).GetComponent<Enemy>().m_speed );
+		Transform world = GameObject.Find( "World" ).transform;
+		Assert.Equal( 1f, world.GetChild( 5 ).GetChild( 0 ).GetChild( 0 ).GetComponent<Enemy>().m_speed );
+		Assert.Equal( 10, world.childCount );
+		Assert.Equal( "", LevelManager.Instance.m_quote );
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -23,7 +24,10 @@ public class SocialTests : SceneTest
 		Assert.Equal( 3, Count( Saved(), "synced = \"False\"" ) );
 		Assert.Equal( 0, Logged( "PlayGamesPlatform.ReportProgress" ) );
 
-		// Google Play gets all or nothing.
+		// Google Play gets all or nothing; a cancelled sign-in can be tried again.
+		PlayGamesPlatform.CancelNextSignIn();
+		SocialPlatform.Instance.Authenticate();
+		Assert.False( SocialPlatform.Instance.Authenticated );
 		SocialPlatform.Instance.Authenticate();
 		SocialPlatform.Instance.Authenticate();
 		Assert.Equal( 1, Logged( "GooglePlayGameCenter::Activate()" ) );
@@ -94,18 +98,28 @@ public class SocialTests : SceneTest
 		gameCircle.Authenticate();
 		Assert.True( gameCircle.Authenticated );
 		Assert.Equal( 1, Logged( "AGSAchievementsClient.UpdateAchievementProgress(GC_ENEMIES_KILLED_1, 50)" ) );
+		Frames( 1 );
 		Assert.Equal( 1, Logged( "SocialPlatform::OnAchievementReportCompleted(ENEMIES_KILLED_1, 50, True)" ) );
 
-		// A failed report still pops its entry and is not retried.
-		SocialPlatformProxy.CheckForHeartsAchievement( 250 );
-		Assert.Equal( 1, Logged( "SocialPlatform::OnAchievementReportCompleted(HEARTS_COLLECTED_1, 500, False)" ) );
-		Assert.Contains( "id = \"HEARTS_COLLECTED_1\" progress = \"500\" synced = \"True\"", Saved() );
-
+		// Reports in flight together are each handled once, in order; a failed one stays unsynced.
+		SocialPlatformProxy.CheckForHeartsAchievement( 75 );
 		SocialPlatformProxy.ReportTopHeartsLeaderboardScore( 40 );
+		SocialPlatformProxy.ReportTopHeartsLeaderboardScore( -1 );
+		Frames( 1 );
+		Assert.Equal( 1, Logged( "SocialPlatform::OnAchievementReportCompleted(HEARTS_COLLECTED_1, 150, False)" ) );
+		Assert.Equal( 1, Logged( "SocialPlatform::OnAchievementReportCompleted(HEARTS_COLLECTED_2, 75, True)" ) );
+		Assert.Contains( "id = \"HEARTS_COLLECTED_1\" progress = \"150\" synced = \"False\"", Saved() );
 		Assert.Equal( 1, Logged( "AGSLeaderboardsClient.SubmitScore(GC_TOP_HEARTS, 40)" ) );
 		Assert.Equal( 1, Logged( "SocialPlatform::OnLeaderboardScoreReported: True" ) );
+		Assert.Equal( 1, Logged( "SocialPlatform::OnLeaderboardScoreReported: False" ) );
 
 		gameCircle.ShowLeaderboardsView();
 		Assert.Equal( 1, Logged( "AGSClient.ShowGameCircleOverlay()" ) );
+
+		// The next start resends it.
+		Player.Reset();
+		new GameObject( "GameCircle" ).AddComponent<GameCircle>().Authenticate();
+		Frames( 1 );
+		Assert.Equal( 2, Logged( "UpdateAchievementProgress(GC_HEARTS_COLLECTED_1, 150)" ) );
 	}
 }

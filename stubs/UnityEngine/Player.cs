@@ -70,6 +70,23 @@ namespace UnityEngine
 			throw new MissingFieldException( target.GetType().Name, field );
 		}
 
+		// Runs the answer on the next frame, as a service does that answers later.
+		public static void Later( Action answer )
+		{
+			new GameObject( "Answer" ).AddComponent<LaterAnswer>().m_answer = answer;
+		}
+
+		private class LaterAnswer : MonoBehaviour
+		{
+			internal Action m_answer;
+
+			private void Update()
+			{
+				Destroy( gameObject );
+				m_answer();
+			}
+		}
+
 		internal static void StartCoroutine( MonoBehaviour owner, IEnumerator routine )
 		{
 			if( Step( routine ) ) s_coroutines.Add( new KeyValuePair<MonoBehaviour, IEnumerator>( owner, routine ) );
