@@ -71,10 +71,10 @@ public class FetchLevelDataRealtime : MonoBehaviour
 
         // The value of the "modified" node is parsed here and stored later under the key "Level_"
         // plus the level id.
-        int halfDash = int.Parse(document.SelectSingleNode("/level/modified").InnerText);
+        int modified = int.Parse(document.SelectSingleNode("/level/modified").InnerText);
 
 		// retrieve all genereic object types
-		XmlNode characterNode = document.SelectSingleNode("/level/canvasblock");
+		XmlNode staticNode = document.SelectSingleNode("/level/canvasblock");
 		
 		XmlNodeList blocks = document.GetElementsByTagName("simpleblock");
 		XmlNodeList invertedBlocks = document.GetElementsByTagName("reverseblock");
@@ -92,14 +92,14 @@ public class FetchLevelDataRealtime : MonoBehaviour
         string costumeQuote = (costumeBlock != null) ? "COSTUME_" + costumeBlock.Attributes["name"].InnerText.ToUpper() + "_QUOTE" : null;
 		XmlNode quoteSource = document.SelectSingleNode("/level/quotesource");
 
-		if(characterNode != null)
+		if(staticNode != null)
 		{
-			string[] data = characterNode.InnerText.Split(';');
+			string[] data = staticNode.InnerText.Split(';');
 			
 			// parent object for all positions
-			GameObject characterObject = new GameObject("Static");
-			characterObject.transform.position = Vector3.zero;
-			characterObject.transform.parent = world.transform;
+			GameObject staticObject = new GameObject("Static");
+			staticObject.transform.position = Vector3.zero;
+			staticObject.transform.parent = world.transform;
 
 			foreach(string d in data)
 			{
@@ -111,7 +111,7 @@ public class FetchLevelDataRealtime : MonoBehaviour
 
 				GameObject static_block = Instantiate(staticBlock) as GameObject;
 				static_block.transform.position = position;
-				static_block.transform.parent= characterObject.transform;
+				static_block.transform.parent= staticObject.transform;
 			}
 		}
 
@@ -161,13 +161,13 @@ public class FetchLevelDataRealtime : MonoBehaviour
 				string[] pos = d.Split(',');
 				Vector3 position = new Vector3(-3.36f + int.Parse(pos[0]) * 0.42f, -2.52f + int.Parse(pos[1]) * 0.42f, 0);
 
-				GameObject static_block = Instantiate(dynamicBlock) as GameObject;
-				static_block.transform.position = position;
+				GameObject dynamic_block = Instantiate(dynamicBlock) as GameObject;
+				dynamic_block.transform.position = position;
 			    // Each group is a shade darker than the one before. The counter takes the values
 			    // 0,2,4,6,1,3,5 and then repeats, and each channel is scaled down by a weight
 			    // times 0.1 times the counter. For example, at counter 6 red becomes r*(1-0.1794).
-			    static_block.GetComponent<SpriteRenderer>().color = new Color(m_dynamicBlockColor.r - 0.299f * m_dynamicBlockColor.r * 0.1f * colorCounter, m_dynamicBlockColor.g - 0.587f * m_dynamicBlockColor.g * 0.1f * colorCounter, m_dynamicBlockColor.b - 0.214f * m_dynamicBlockColor.b * 0.1f * colorCounter);
-				static_block.transform.parent = blockObject.transform;
+			    dynamic_block.GetComponent<SpriteRenderer>().color = new Color(m_dynamicBlockColor.r - 0.299f * m_dynamicBlockColor.r * 0.1f * colorCounter, m_dynamicBlockColor.g - 0.587f * m_dynamicBlockColor.g * 0.1f * colorCounter, m_dynamicBlockColor.b - 0.214f * m_dynamicBlockColor.b * 0.1f * colorCounter);
+				dynamic_block.transform.parent = blockObject.transform;
 			}
 			
 			// Adding 2 modulo 7 visits all seven shades before any of them repeats.
@@ -202,10 +202,10 @@ public class FetchLevelDataRealtime : MonoBehaviour
 				string[] pos = d.Split(',');
 				Vector3 position = new Vector3(-3.36f + int.Parse(pos[0]) * 0.42f, -2.52f + int.Parse(pos[1]) * 0.42f, 0);
 				
-				GameObject static_block = Instantiate(dynamicBlock) as GameObject;
-				static_block.transform.position = position;
-				static_block.GetComponent<SpriteRenderer>().color = new Color(m_invertedBlockColor.r - 0.299f * m_invertedBlockColor.r * 0.1f * colorCounter, m_invertedBlockColor.g - 0.587f * m_invertedBlockColor.g * 0.1f * colorCounter, m_invertedBlockColor.b - 0.214f * m_invertedBlockColor.b * 0.1f * colorCounter);
-				static_block.transform.parent = blockObject.transform;
+				GameObject dynamic_block = Instantiate(dynamicBlock) as GameObject;
+				dynamic_block.transform.position = position;
+				dynamic_block.GetComponent<SpriteRenderer>().color = new Color(m_invertedBlockColor.r - 0.299f * m_invertedBlockColor.r * 0.1f * colorCounter, m_invertedBlockColor.g - 0.587f * m_invertedBlockColor.g * 0.1f * colorCounter, m_invertedBlockColor.b - 0.214f * m_invertedBlockColor.b * 0.1f * colorCounter);
+				dynamic_block.transform.parent = blockObject.transform;
 			}
 
             colorCounter += 2;
@@ -235,13 +235,13 @@ public class FetchLevelDataRealtime : MonoBehaviour
 				string[] pos = d.Split(',');
 				Vector3 position = new Vector3(-3.36f + int.Parse(pos[0]) * 0.42f, -2.52f + int.Parse(pos[1]) * 0.42f, 0);
 				
-				GameObject static_block = Instantiate(dynamicBlock) as GameObject;
-				static_block.transform.position = position;
-				static_block.transform.parent = blockObject.transform;
+				GameObject dynamic_block = Instantiate(dynamicBlock) as GameObject;
+				dynamic_block.transform.position = position;
+				dynamic_block.transform.parent = blockObject.transform;
 				// Each cell of a glue group gets NotifyCollisionToParent, unlike simple and
 				// inverted blocks.
-				static_block.AddComponent<NotifyCollisionToParent>();
-				static_block.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 0.0f);
+				dynamic_block.AddComponent<NotifyCollisionToParent>();
+				dynamic_block.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 0.0f);
 			}
 		}
 		
@@ -361,7 +361,7 @@ public class FetchLevelDataRealtime : MonoBehaviour
 		fall_block.transform.position = characterPosition;
 		fall_block.transform.parent = world.transform;
 
-		DataLoader.Instance.SetInt("Level_" + m_levelID, halfDash);
+		DataLoader.Instance.SetInt("Level_" + m_levelID, modified);
 
         // The key is built from the upper-cased costume name, for example a costume named "hat"
         // gives COSTUME_HAT_QUOTE; a level without a costume has an empty quote.
