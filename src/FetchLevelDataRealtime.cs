@@ -36,7 +36,7 @@ public class FetchLevelDataRealtime : MonoBehaviour
 		m_levelTimestamp = Globals.s_levelTimestamp;
         // The fetch runs as a coroutine, so LevelFetched is called later, after Awake has
         // returned.
-        StartCoroutine(NetworkLoader.FetchLevel(m_levelID, m_levelTimestamp, new NetworkLoader.NetworkDataLoaded(LevelFetched)));
+        StartCoroutine(NetworkLoader.FetchLevel(m_levelID, m_levelTimestamp, LevelFetched));
     }
 
 	/// <summary>

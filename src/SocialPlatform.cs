@@ -361,7 +361,7 @@ public class SocialPlatform : MonoBehaviour
 	
 	protected void LoadSocialPlatformData()
 	{
-		TextAsset textAsset = (TextAsset) Resources.Load( "SocialPlatformData", typeof(TextAsset) ) as TextAsset;
+		TextAsset textAsset = Resources.Load( "SocialPlatformData", typeof(TextAsset) ) as TextAsset;
 		
 		XmlDocument xmlDocument = new XmlDocument();
 		
@@ -370,9 +370,9 @@ public class SocialPlatform : MonoBehaviour
 		
 		xmlDocument.LoadXml( textAsset.text );
 		
-		XmlNodeList achievementEntries = xmlDocument.GetElementsByTagName( "achievement" ) as XmlNodeList;
+		XmlNodeList achievementEntries = xmlDocument.GetElementsByTagName( "achievement" );
 		
-		XmlNodeList leaderboardEntries = xmlDocument.GetElementsByTagName( "leaderboard" ) as XmlNodeList;
+		XmlNodeList leaderboardEntries = xmlDocument.GetElementsByTagName( "leaderboard" );
 		
 		m_socialAchievementDataDictionary.Clear();
 		
