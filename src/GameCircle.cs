@@ -113,7 +113,6 @@ public class GameCircle : SocialPlatform
 		AGSLeaderboardsClient.SubmitScore( leaderboardId, score );
 	}
 	
-	// IMPLEMENTED:
 	public override void ShowAchievementsView()
 	{
 		base.ShowAchievementsView();
@@ -121,7 +120,6 @@ public class GameCircle : SocialPlatform
 		AGSClient.ShowGameCircleOverlay();
 	}
 	
-	// IMPLEMENTED:
 	public override void ShowLeaderboardsView()
 	{
 		base.ShowLeaderboardsView();

@@ -96,7 +96,6 @@ public class GooglePlayGameCenter : SocialPlatform
 		Social.ReportScore( score, leaderboardId , OnLeaderboardScoreReported );
 	}
 	
-	// IMPLEMENTED:
 	public override void ShowAchievementsView()
 	{
 		base.ShowAchievementsView();
@@ -104,7 +103,6 @@ public class GooglePlayGameCenter : SocialPlatform
 		Social.ShowAchievementsUI();
 	}
 
-	// IMPLEMENTED:
 	public override void ShowLeaderboardsView()
 	{
 		base.ShowLeaderboardsView();
