@@ -207,11 +207,11 @@ public class IAPManager : MonoBehaviour
 	// PRIVATE
 	//======================
 	
-	private void TransactionsRestored( bool obj )
+	private void TransactionsRestored( bool success )
 	{
 		UIManager.Instance.ShowMenuPage( UIManager.MenuPageType.PleaseWait, false );
 		
-		Debug.Log( "Items restored: " + obj );
+		Debug.Log( "Items restored: " + success );
 		
 		FlurryAgent.Instance.logEvent( "IAP Restoring Items" );
 	}
@@ -243,9 +243,9 @@ public class IAPManager : MonoBehaviour
 	
 	//----------------------
 	
-	private void PurchaseFailed( PurchasableItem obj )
+	private void PurchaseFailed( PurchasableItem item )
 	{
-		ItemType it = m_items.Find( i => i.m_id.Equals( obj.Id ) ).m_type;
+		ItemType it = m_items.Find( i => i.m_id.Equals( item.Id ) ).m_type;
 		
 		if( onItemTransactionCompleted != null )
 		{
